@@ -176,6 +176,7 @@ public class Tom : MonoBehaviour
         m_inputPause.step();
         m_dashAlarm.step();
         m_hitAlarmArm.step();
+        m_hitAlarmLeg.step();
         m_recovery.step();
 
         m_slamCooldown.step();

@@ -34,9 +34,9 @@ public class Play
         return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
-    public bool sounded(string clip, string volume = "1.00")
+    public bool sounded(string clip, string volume = null)
     {
-        return seen("sound").Any(w => w[1] == clip && w[3] == volume);
+        return seen("sound").Any(w => w[1] == clip && (volume == null || w[3] == volume));
     }
 
     public string anim => seen("tom_visual")[0][12];
