@@ -17,6 +17,17 @@ public class Play
         m_game = new Game(gizmos);
     }
 
+    // A new game whose first blob has the given health.
+    public static Play withBlob(int health)
+    {
+        Play p = new Play().line("2");
+        for (int i = 0; i < 60 && p.blobHealth != health; i++)
+        {
+            p = new Play().line("2");
+        }
+        return p;
+    }
+
     public Play line(string line)
     {
         m_screen = m_game.play(line);

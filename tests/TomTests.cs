@@ -43,7 +43,7 @@ public class TomTests
     [Fact]
     public void groundDashRushesHitsABlobAndRefillsTheSlamBarOverTheCooldown()
     {
-        Play p = new Play().line("1");
+        Play p = Play.withBlob(3);
         p.put(p.blobRoot, 3.0f, 0.0f).line("10 Right");
         float x = p.tomRoot.position.x;
         p.line("1 Dash");
@@ -53,14 +53,16 @@ public class TomTests
         Assert.True(p.tomRoot.position.x - x > 4.0f);
         Assert.True(p.sounded("hit"));
         Assert.True(p.blobRoot.position.x > 3.0f);
-        Assert.Equal(p.blobHealth <= 2, p.blobDead);
+        Assert.False(p.blobDead);
         Assert.Equal("10.00", p.line("76").seen("slam_bar")[0][5]);
+        // Two of its three health are gone: one arm hit ends it.
+        Assert.True(p.put(p.blobRoot, p.tomRoot.position.x + 1.3f, 0.0f).line("1 Attack").blobDead);
     }
 
     [Fact]
     public void airSlamFallsFastStopsSidewaysAndThrowsTheBlobUpAndAway()
     {
-        Play p = new Play().line("1").line("10 Right").line("1 Jump Right").line("14 Right");
+        Play p = Play.withBlob(3).line("10 Right").line("1 Jump Right").line("14 Right");
         float x = p.tomRoot.position.x;
         float y = p.tomRoot.position.y;
         p.put(p.blobRoot, x + 0.3f, 0.0f).line("1 Dash Right");
@@ -76,7 +78,7 @@ public class TomTests
     [Fact]
     public void armAttackShowsTheArmBrieflyAndTakesOneHealthAHit()
     {
-        Play p = new Play().line("2");
+        Play p = Play.withBlob(3);
         int hits = 0;
         while (!p.blobDead && hits < 4)
         {
@@ -87,13 +89,13 @@ public class TomTests
             Assert.Empty(p.line("20").seen("arm"));
             Assert.True(p.blobRoot.position.x > 1.3f);
         }
-        Assert.Equal(p.blobHealth, hits);
+        Assert.Equal(3, hits);
     }
 
     [Fact]
     public void legKickShowsTheLegInTheAirEndsByItselfAndLetsTomSteer()
     {
-        Play p = new Play().line("2").line("1 Jump").line("5");
+        Play p = Play.withBlob(2).line("1 Jump").line("5");
         float x = p.tomRoot.position.x;
         p.put(p.blobRoot, x + 1.2f, p.tomRoot.position.y).line("1 Attack Right");
         Assert.Equal(x + 1.0f, Play.number(p.seen("leg")[0][2]), 2);
@@ -102,7 +104,7 @@ public class TomTests
         Assert.Empty(p.line("1 Right").seen("leg"));
         Assert.True(p.tomRoot.position.y > 0.0f && p.tomRoot.position.x > x + 0.1f);
         Assert.True(p.blobRoot.position.x > x + 1.5f);
-        Assert.Equal(p.blobHealth == 1, p.blobDead);
+        Assert.False(p.blobDead);
     }
 
     [Fact]
