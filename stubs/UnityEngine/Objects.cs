@@ -197,7 +197,7 @@ namespace UnityEngine
         public bool enabled = true;
 
         // Each renderer has a material of its own, a clone's too.
-        public Material material { get; set; } = new Material();
+        public Material material { get; } = new Material();
     }
 
     public class SpriteRenderer : Renderer
