@@ -68,7 +68,8 @@ public class Game
             {
                 Vector3 s = o.transform.lossyScale;
                 Color c = renderer.material.color;
-                string state = o.GetComponent<Animator>() == null ? "" : " anim " + o.GetComponent<Animator>().state;
+                Animator animator = o.GetComponent<Animator>();
+                string state = animator == null ? "" : " anim " + animator.state;
                 text.Append(Invariant($"{o.name} at {p.x:F2} {p.y:F2} scale {s.x:F2} {s.y:F2} colour {c.r:F2} {c.g:F2} {c.b:F2}{state}\n"));
             }
             if (o.GetComponent<Text>()?.enabled == true)

@@ -235,10 +235,10 @@ namespace UnityEngine
     {
         public Dictionary<string, float> m_clipLengths = new Dictionary<string, float>();
         private string m_state = "idle";
+        private float m_age;
 
         // For the screen.
         public string state => m_state;
-        private float m_age;
 
         public void Play(string state)
         {
