@@ -213,7 +213,7 @@ public class Blob : MonoBehaviour
                                                 break;
                         }
 
-                        if (m_health <= 0)
+                        if (m_health <= 0 && !m_dead)
                         {
                             m_dead = true;
                             // The prefab field is replaced by the spawned instance, so later

@@ -145,7 +145,7 @@ public class Spawner : MonoBehaviour
                 // The per-instance dead tint material is destroyed along with the blob, since
                 // destroying the object does not free it.
                 Destroy(m_blobs[0].m_material);
-                Destroy(m_blobs[0].gameObject);
+                Destroy(m_blobs[0].transform.parent.gameObject);
                 m_blobs.RemoveAt(0);
             }
         }

@@ -302,7 +302,7 @@ public class Tom : MonoBehaviour
         }
 
         // Dash/Slamdown
-        if (!inputPaused && Input.GetButtonDown("Dash"))
+        if (!inputPaused && Input.GetButtonDown("Dash") && m_health > 0)
         {
             // Slam by default in air
             if (!m_grounded)

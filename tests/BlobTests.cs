@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class BlobTests
@@ -35,6 +36,7 @@ public class BlobTests
         Assert.Equal(before.Count, after.Count);
         Assert.True(after.Count <= 25);
         Assert.Equal(before.Count, p.seen("blob").Count);
+        Assert.DoesNotContain(before[0].transform.parent.gameObject, Engine.m_objects);
     }
 
     [Fact]
