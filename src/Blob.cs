@@ -218,7 +218,7 @@ public class Blob : MonoBehaviour
                             m_dead = true;
                             // The prefab field is replaced by the spawned instance, so later
                             // frames move that instance instead of the prefab.
-                            m_ps = Instantiate(m_ps) as GameObject;
+                            m_ps = Instantiate(m_ps);
                             m_ps.transform.parent = transform;
                         }
 

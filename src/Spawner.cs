@@ -97,7 +97,7 @@ public class Spawner : MonoBehaviour
         {
             GetComponent<AudioSource>().Play();
             // Spawn 1 (always)
-            GameObject blobGO = Instantiate(m_blob) as GameObject;
+            GameObject blobGO = Instantiate(m_blob);
             blobGO.transform.position = m_spawn_1.position;
             Blob b = blobGO.GetComponentInChildren<Blob>();
 
@@ -110,7 +110,7 @@ public class Spawner : MonoBehaviour
             // Second spawn
             if(m_spawnCount > 1) {
                 m_spawn_2.gameObject.SetActive(true);
-                GameObject blob2GO = Instantiate(m_blob) as GameObject;
+                GameObject blob2GO = Instantiate(m_blob);
                 blob2GO.transform.position = m_spawn_2.position;
                 Blob b2 = blob2GO.GetComponentInChildren<Blob>();
 
@@ -123,7 +123,7 @@ public class Spawner : MonoBehaviour
             // Third spawn 
             if(m_spawnCount > 2) {
                 m_spawn_3.gameObject.SetActive(true);
-                GameObject blob3GO = Instantiate(m_blob) as GameObject;
+                GameObject blob3GO = Instantiate(m_blob);
                 blob3GO.transform.position = m_spawn_3.position;
                 Blob b3 = blob3GO.GetComponentInChildren<Blob>();
 

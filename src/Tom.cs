@@ -141,7 +141,7 @@ public class Tom : MonoBehaviour
         float orthoSizeX = 1920.0f/1080.0f;
         for (int i = 0; i < m_health; i++)
         {
-            m_healthSquares[i] = Instantiate(m_healthPrefab) as GameObject;
+            m_healthSquares[i] = Instantiate(m_healthPrefab);
             m_healthSquares[i].transform.parent = Camera.main.transform;
             // Squares start 1 unit from the left edge and sit 0.5 apart, half a unit below the
             // top.
@@ -149,7 +149,7 @@ public class Tom : MonoBehaviour
         
         }
 
-        m_slamBar = Instantiate(m_slamBar) as GameObject;
+        m_slamBar = Instantiate(m_slamBar);
         m_slamBar.transform.parent = Camera.main.transform;
         m_slamBar.transform.position = new Vector3((orthoSize*orthoSizeX)-1.0f, orthoSize-0.5f + cameraY);
         
