@@ -86,7 +86,7 @@ public class Blob : MonoBehaviour
         }
         m_jumpPause.step();
         m_recovery.step();
-        float deceleration;
+        float direction;
 
         
         if (!m_dead)
@@ -127,12 +127,12 @@ public class Blob : MonoBehaviour
                 m_firstTime = false;
             }
 
-            deceleration = Mathf.Sign(m_currentSpeed.x);
-            m_currentSpeed.x += m_hDeceleration * -deceleration * Time.deltaTime;
+            direction = Mathf.Sign(m_currentSpeed.x);
+            m_currentSpeed.x += m_hDeceleration * -direction * Time.deltaTime;
 
             // Once friction flips the sign of the speed it is clamped to zero so a dead blob does
             // not slide back.
-            if (Mathf.Sign(m_currentSpeed.x) != deceleration)
+            if (Mathf.Sign(m_currentSpeed.x) != direction)
             {
                 m_currentSpeed.x = 0;
             }

@@ -36,7 +36,7 @@ public class Spawner : MonoBehaviour
     // Alarm detemining when to increase spawn count
     private Alarm m_increaseSpawn = new Alarm();
 
-    // Number of alive blobs
+    // Number of open spawn points
     private int m_spawnCount = 1;
 
     // All our blobs

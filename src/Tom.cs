@@ -138,20 +138,20 @@ public class Tom : MonoBehaviour
         float cameraY = Camera.main.transform.position.y;
         // A 16:9 aspect ratio turns the vertical orthographic size into half the screen width for
         // placing HUD items at the corners.
-        float orthoSizeX = 1920.0f/1080.0f;
+        float aspectRatio = 1920.0f/1080.0f;
         for (int i = 0; i < m_health; i++)
         {
             m_healthSquares[i] = Instantiate(m_healthPrefab);
             m_healthSquares[i].transform.parent = Camera.main.transform;
             // Squares start 1 unit from the left edge and sit 0.5 apart, half a unit below the
             // top.
-            m_healthSquares[i].transform.position = new Vector3(((-orthoSize * orthoSizeX)+1.0f) + (i * 0.5f), orthoSize-0.5f +cameraY);
+            m_healthSquares[i].transform.position = new Vector3(((-orthoSize * aspectRatio)+1.0f) + (i * 0.5f), orthoSize-0.5f +cameraY);
         
         }
 
         m_slamBar = Instantiate(m_slamBar);
         m_slamBar.transform.parent = Camera.main.transform;
-        m_slamBar.transform.position = new Vector3((orthoSize*orthoSizeX)-1.0f, orthoSize-0.5f + cameraY);
+        m_slamBar.transform.position = new Vector3((orthoSize*aspectRatio)-1.0f, orthoSize-0.5f + cameraY);
         
         // A short start lets the cooldown bar fill to full almost at once, so the first dash or
         // slam is available.
@@ -549,12 +549,12 @@ public class Tom : MonoBehaviour
     {
         Gizmos.color = Color.blue;
 
-        Bounds blobBounds = m_standingHitBox;
+        Bounds tomBounds = m_standingHitBox;
         if (m_hitAlarmLeg.isRunning())
         {
-            blobBounds = m_dashingHitBox;
+            tomBounds = m_dashingHitBox;
         }
-        Gizmos.DrawWireCube(blobBounds.center, blobBounds.size);
+        Gizmos.DrawWireCube(tomBounds.center, tomBounds.size);
 
         AttackInfo info = getAttackInfo();
 
