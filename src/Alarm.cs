@@ -11,7 +11,6 @@ public class Alarm
     public float m_duration;
     public bool m_isStarted;
 
-    // Steps
     public float m_age;
 
     // Constructors

@@ -12,7 +12,6 @@ public class Blob : MonoBehaviour
     private float m_gravity = 9.81f;
     private float m_gravityFactor = 7.0f;
  
-    // Steps
     private int m_health = 3;
     private float m_recoveryDuration = 0.3f;
 

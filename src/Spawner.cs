@@ -7,7 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class Spawner : MonoBehaviour
 {
-    // Snapshot
     public GameObject m_tomRoot;
     public GameObject m_blob;
 

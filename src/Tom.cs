@@ -32,7 +32,6 @@ public class Tom : MonoBehaviour
 {
 
 
-    // Snapshot
     // Properties
     private int m_flash;
 
@@ -68,7 +67,6 @@ public class Tom : MonoBehaviour
     // Maximum speed on start of a dash attack
     private float m_dashStartMaximumSpeed = 10.0f;
 
-    // Steps
     private int m_health = 10;
     private float m_recoveryDuration = 1.0f;
 
